@@ -52,15 +52,17 @@ namespace ZenraRia.Tests
         }
 
         [Fact]
-        public void ExportImage_WithoutPreset_ReturnsFalseAndWritesNothing()
+        public void ExportImage_ReturnsFalseWithoutPresetOrTargetFolder()
         {
+            string source = CreateJpeg("source.jpg");
             string target = Path.Combine(_folder, "result.jpg");
 
             bool exported = WithFileMovedAway(Path.Combine("Data", "PresetJpg.dat"),
-                () => new ExportModel().ExportImage(CreateJpeg("source.jpg"), target));
+                () => new ExportModel().ExportImage(source, target));
 
             Assert.False(exported);
             Assert.False(File.Exists(target));
+            Assert.False(new ExportModel().ExportImage(source, Path.Combine(_folder, "missing", "result.jpg")));
         }
 
         [Fact]
