@@ -69,8 +69,6 @@ namespace ZenraRia
         /// <returns>true в случае успешной передаче EXIF.</returns>
         internal bool CopyExifData(string sourceFile, string targetFile, bool needToDeleteOriginal)
         {
-            string result = string.Empty;
-
             StringBuilder commandBuilder = new StringBuilder();
             commandBuilder.Append("-tagsfromfile ");
             // All source tags are copied into the EXIF group of the target. The thumbnail and
@@ -81,7 +79,7 @@ namespace ZenraRia
             commandBuilder.Append(" -exif:Orientation=1 -n ");
             commandBuilder.Append($"\"{targetFile}\"");
 
-            result = Open(commandBuilder.ToString());
+            string result = Open(commandBuilder.ToString());
 
             // Success is judged only by the absence of "Error" in the combined stdout and stderr
             // text.
