@@ -34,9 +34,7 @@ namespace ZenraRia
         /// <returns>true в случае успешного нахождения фалйа</returns>
         internal bool CheckToolExists()
         {
-            StringBuilder commandBuilder = new StringBuilder();
             string appPath = GetAppPath();
-            commandBuilder.Append("-ver ");
             string result = string.Empty;
             // Without the executable, Open is never tried and the check fails at once.
             if (!File.Exists($"{appPath}/exiftool.exe"))
@@ -49,7 +47,7 @@ namespace ZenraRia
                 // false.
                 try
                 {
-                    result = Open(commandBuilder.ToString());
+                    result = Open("-ver ");
                 }
                 catch { }
 
